@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty placeholder type.
+/// </summary>
+public class EnergyNetworkNode {
+
+}
