@@ -144,11 +144,9 @@ public class BlockDefinition {
 	}
 	public BlockDefinition addTag(string name, UInt32 tagMask) {
 		UInt32 val;
-		if (this.tags.TryGetValue(name, out val)) {
-			// This ANDs the new mask into the old one, so it can only clear bits, never set them;
-			// a name with no existing entry is left unset.
-			this.tags[name] = val & tagMask;
-		}
+		// This ORs the new mask into the old one; a name with no existing entry starts from 0.
+		this.tags.TryGetValue(name, out val);
+		this.tags[name] = val | tagMask;
 		return this;
 	}
 	public bool hasTag(string name, UInt32 tagMask) {

@@ -147,8 +147,11 @@ public class Container {
 		if (this.contents[index].count < amount) {	//Not enough to take amount
 			return false;
 		}
-		// take always returns false, even when enough items are present.
-		return false;
+		this.contents[index].count -= amount;
+		if (this.contents[index].count == 0) {
+			this.contents[index] = default(ContainerSlot);
+		}
+		return true;
 	}
 	public virtual bool move(ContainerSlot source, int amount, ContainerSlot destination) {
 		return false;

@@ -24,8 +24,6 @@ public class UISlotCollection : MonoBehaviour
 
 	private void Start() {
 		this.collection = default(SlotCollection);
-		// Dictionary.Add throws if two objects share the same GameObject name; the key is the
-		// GameObject name, not slotName.
-		collections.Add(this.name,collection);
+		collections.Add(this.slotName,collection);
 	}
 }

@@ -13,6 +13,7 @@ using Xunit;
 public static class Game
 {
     static bool started;
+    public static Vector3 spawn;
 
     public static void start()
     {
@@ -21,7 +22,8 @@ public static class Game
         Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("game").FullName);
         Scene.build();
         Scene.start(1f / 60f);
-        Program.execute("run 120", TextWriter.Null);
+        spawn = Scene.player.transform.position;
+        Program.execute("run 240", TextWriter.Null);
     }
 
     /// <summary>
@@ -36,11 +38,18 @@ public static class Game
     }
 
     /// <summary>
-    /// Sets every input axis back to rest.
+    /// Stands the player at (x, y, z) with the camera level and turned to yaw degrees, the axes at
+    /// rest, and lets it settle for 20 frames.
     /// </summary>
-    public static void release()
+    public static void stand(float x, float y, float z, float yaw)
     {
+        start();
         Host.axes.Clear();
+        type("Mouse Y=4", "run 1", "Mouse Y=-4", "run 1", "Mouse Y=0");
+        World.player.pos = new Vector3(x, y, z);
+        World.player.velocity = Vector3.zero;
+        Scene.mainCamera.transform.localEulerAngles = new Vector3(0, yaw, 0);
+        type("run 20");
     }
 
     /// <summary>
