@@ -39,7 +39,7 @@ public static class Game
 
     /// <summary>
     /// Stands the player at (x, y, z) with the camera level and turned to yaw degrees, the axes at
-    /// rest, and lets it settle for 20 frames.
+    /// rest, and lets it settle for 60 frames.
     /// </summary>
     public static void stand(float x, float y, float z, float yaw)
     {
@@ -49,7 +49,7 @@ public static class Game
         World.player.pos = new Vector3(x, y, z);
         World.player.velocity = Vector3.zero;
         Scene.mainCamera.transform.localEulerAngles = new Vector3(0, yaw, 0);
-        type("run 20");
+        type("run 60");
     }
 
     /// <summary>
