@@ -38,9 +38,9 @@ public class EntityGoblin : Entity
 
         if ((World.player.pos - pos).magnitude < 10)
         {
-            // The ray from head height matches the 10-unit range, so any solid block between them
-            // stops the chase.
-            var cast = WorldRay.cast(pos + new Vector3(0, (height + radius), 0), (World.player.pos - pos), 10);
+            // The ray from head height ends at the player, so any solid block between them stops the
+            // chase.
+            var cast = WorldRay.cast(pos + new Vector3(0, (height + radius), 0), (World.player.pos - pos), ediff.magnitude);
             if (!cast.hit)
             {
                 goingg = true;

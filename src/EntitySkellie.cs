@@ -40,9 +40,9 @@ public class EntitySkellie : Entity
 
         if ((World.player.pos - pos).magnitude < 10)
         {
-            // The ray starts at head height and is as long as the 10-unit range, so anything solid
-            // in between stops the chase.
-            var cast = WorldRay.cast(pos + new Vector3(0, (height + radius), 0), (World.player.pos - pos), 10);
+            // The ray starts at head height and ends at the player, so anything solid in between
+            // stops the chase.
+            var cast = WorldRay.cast(pos + new Vector3(0, (height + radius), 0), (World.player.pos - pos), ediff.magnitude);
             if (!cast.hit)
             {
                 going = true;
