@@ -66,7 +66,7 @@ public static class Scene
         button("Quit", menu, "quit");
 
         GameObject inventory = panel("inventory", typeof(UIInventory), typeof(UISlotCollection));
-        inventory.GetComponent<UISlotCollection>().slotName = "inventory";
+        inventory.GetComponent<UISlotCollection>().slotName = "player";
         GameObject slot1 = slot("Slot1", inventory, 0);
         slot("Slot2", inventory, 0);
         slot("Slot3", inventory, 1);
