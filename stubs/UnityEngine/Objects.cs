@@ -116,9 +116,7 @@ namespace UnityEngine
         internal virtual Component cloneFor(GameObject owner) { return (Component)MemberwiseClone(); }
     }
 
-    public class Behaviour : Component { }
-
-    public class MonoBehaviour : Behaviour { }
+    public class MonoBehaviour : Component { }
 
     public class Transform : Component
     {
@@ -202,7 +200,6 @@ namespace UnityEngine
         public Bounds bounds;
 
         public int vertexCount { get { return verts.Count; } }
-        public Vector3[] vertices { get { return verts.ToArray(); } }
         public Color[] colors { get { return cols.ToArray(); } }
         public int[] triangles { get { return tris.ToArray(); } }
 
@@ -284,12 +281,6 @@ namespace UnityEngine
 
         public void SetFloat(string property, float f) { floats[property] = f; }
 
-        public Texture GetTexture(string property)
-        {
-            Texture t;
-            return textures.TryGetValue(property, out t) ? t : null;
-        }
-
         public void SetTexture(string property, Texture t) { textures[property] = t; }
     }
 
@@ -356,7 +347,7 @@ namespace UnityEngine
         public void CrossFade(string clip, float fadeLength) { playing = clip; }
     }
 
-    public class Camera : Behaviour
+    public class Camera : Component
     {
         public static Camera main { get { return GameObject.all.Find(o => o.GetComponent<Camera>() != null)?.GetComponent<Camera>(); } }
 
