@@ -28,6 +28,10 @@ public class UIPanelSubscribe : MonoBehaviour
 			if (currentPanel != null) {
 				currentPanel.setInteraction(false);
 			}
+			// A panel still fading out from an earlier change is hidden at once.
+			if (lastPanel != null) {
+				lastPanel.setOpacity(0.0f);
+			}
 			lastPanel = currentPanel;
 			currentPanel = null;
 			transition = 1.0f;

@@ -32,7 +32,7 @@ public class InterfaceTests
     }
 
     [Fact]
-    public void SwitchingPanelsMidFadeEndsWithOnlyTheNewPanelShown()
+    public void ChangingPanelsMidFadeLeavesOnlyTheOpenPanelShown()
     {
         Game.stand(0.5f, 1, -0.5f, 90);
         Game.type("Inventory=1", "run 2", "Inventory=0", "Magic=1", "run 1", "Magic=0", "run 10");
@@ -42,8 +42,10 @@ public class InterfaceTests
         Assert.True(GameObject.Find("magic").GetComponent<CanvasGroup>().interactable);
         UIPanelSubscribe.transitionTo("nosuchpanel");
         Assert.Equal("magic", UIPanelSubscribe.getCurrentTarget());
-        press("Magic");
+        Game.type("Inventory=1", "run 2", "Inventory=0", "run 1", "Inventory=1", "run 1", "Inventory=0", "run 10");
+        Assert.Equal("", UIPanelSubscribe.getCurrentTarget());
         Assert.Equal(0, alpha("magic"));
+        Assert.Equal(0, alpha("inventory"));
     }
 
     [Fact]
