@@ -50,7 +50,9 @@ public class PlayerTests
     public void LookingDownTargetsTheGroundAheadThatFire1BreaksOnceAndFire2Fills()
     {
         Game.stand(0.5f, 1, -0.5f, 90);
-        Game.type("Mouse Y=-4", "run 1", "Mouse Y=0", "run 1");
+        Game.type("Mouse Y=4", "run 1", "Mouse Y=0", "run 1");
+        Assert.False(Scene.targetBox.activeSelf);
+        Game.type("Mouse Y=-8", "run 1", "Mouse Y=0", "run 1");
         Vector3i ahead = new Vector3i(1, 0, -1);
         Assert.Equal(60, Scene.mainCamera.transform.localEulerAngles.x, 1);
         Assert.True(Scene.targetBox.activeSelf);
