@@ -30,7 +30,7 @@ public class GENERATOR_BasicTerrain : GenerationPass {
 
         // minH is not aligned to 16; the chunk lookup divides the position by 16.
         Chunk c = WorldMap.getChunkAlwaysMake(new Vector3i(v.x, minH, v.y));
-        while (c.pos.y < maxH) {
+        while (c.pos.y <= maxH) {
             generateChunk3D(c);
             minH += 16;
             c = WorldMap.getChunkAlwaysMake(new Vector3i(v.x, minH, v.y));

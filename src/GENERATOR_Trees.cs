@@ -62,7 +62,7 @@ public class GENERATOR_Trees : GenerationPass
             // Trunk 0–2 and branch 1–5 give 1–7 logs.
             int trunk = TinyNoiseGen.get(3);
             int branch = TinyNoiseGen.get(5)+1;
-            WorldMap.setHighestBlockIfHigher(cpos.add(x, trunk + branch + 1, z));
+            WorldMap.setHighestBlockIfHigher(cpos.add(x, y + trunk + branch + 1, z));
                 for (int yoff = 0; yoff < trunk + branch; yoff++)
                 { 
                     Vector3i pd = new Vector3i(x, y + 1 + yoff, z);

@@ -47,6 +47,9 @@ public class WorldTests
         Assert.True(sky.isAir());
         Assert.Equal(15, sky.getSunLight());
         Assert.Equal(Blocks.BLOCK_LOG, World.getBlock(new Vector3i(-7, 0, 12)).id);
+        Assert.Equal(Blocks.BLOCK_LEAVES, World.getBlock(new Vector3i(2, 4, 11)).id);
+        Assert.Equal(15, World.getBlock(new Vector3i(2, 5, 11)).getSunLight());
+        Assert.Equal(Blocks.BLOCK_GRASS, World.getBlock(new Vector3i(30, 0, 1)).id);
         bool ore = false;
         foreach (Block b in WorldMap.getChunk(new Vector3i(0, -16, 0)).blocks) ore |= b.id == Blocks.BLOCK_STONE && b.getVariation() > 0;
         Assert.True(ore);
