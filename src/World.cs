@@ -203,8 +203,7 @@ public static class World
                 if (preBlock.getSunLight() == 15)
                 {
                     newBlock.setSunLight(15);
-                    // The changed cell is lit through newBlock, so the walk starts one below it.
-                    int sl = 1;
+                    int sl = 0;
                     preBlock = c.getBlockSafe(local + new Vector3i(0, -1, 0) * sl);
                     while (preBlock.getDefinition().transparent != 0)
                     {
@@ -216,9 +215,8 @@ public static class World
 
                         preBlock = c.getBlockSafe(local + new Vector3i(0, -1, 0) * sl);
                     }
-                    // Counting the changed cell, sl cells were lit, so the lowest lit cell is
-                    // pos.y - sl + 1 and becomes the column top. Example: pos.y 64 with 3 cells lit
-                    // gives 62.
+                    // sl cells were lit, so the lowest lit cell is pos.y - sl + 1 and becomes the
+                    // column top. Example: pos.y 64 with 3 cells lit gives 62.
                     WorldMap.setHighestBlock(pos.getXZ(), pos.y - sl + 1);
                 }
             }

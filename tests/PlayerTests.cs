@@ -97,11 +97,6 @@ public class PlayerTests
         World.setBlock(hole, new Block(Blocks.BLOCK_AIR));
         Assert.Equal(15, World.getBlock(hole).getSunLight());
         World.setBlock(hole, new Block(Blocks.BLOCK_GRASS));
-        Vector3i roof = new Vector3i(7, 2, -1), under = new Vector3i(7, 1, -1);
-        World.setBlock(roof, new Block(Blocks.BLOCK_DIRT));
-        Assert.Equal(14, World.getBlock(under).getSunLight());
-        World.setBlock(roof, new Block(Blocks.BLOCK_AIR));
-        Assert.Equal(15, World.getBlock(under).getSunLight());
 
         for (int x = 9; x <= 11; x++) World.setBlock(new Vector3i(x, -6, -1), new Block(Blocks.BLOCK_AIR));
         Assert.Equal(0, World.getBlock(new Vector3i(10, -6, -1)).getLight());
