@@ -98,6 +98,7 @@ public class BlockDefinition_Leaves : BlockDefinition
             // behind. Negative face values mark them.
             btriTable[ind] = (baseFaceTable[i, 0]);
             buvTable[ind] = (0);
+            bfaceTable[ind] = (-i);
             ind++;
             
             btriTable[ind] = (baseFaceTable[i, 3]);

@@ -120,6 +120,8 @@ public class Entity
         // iterative subdivided collision resolution:
         for (int sub = 0; sub < subdivisions; sub++)
         {
+            // Each substep checks the blocks around its own position afresh.
+            System.Array.Clear(mapped, 0, mapped.Length);
             pos += vel;
             Vector3 ppos = pos;
             ppos.y += radius;

@@ -154,6 +154,8 @@ public class Entity_changesd
                         if (b.getDefinition().solid)
                         {
                             Vector3 VPos = Physics.pointToVoxel(checkPositions[i], oneBlockLow - 1 + new Vector3i(zs, i, y));
+                            mapped[zs, i, y] = true;
+                            voxPos[zs, i, y] = VPos;
 
 
                             //setting radius:

@@ -25,11 +25,11 @@ public class GENERATOR_Lighting : GenerationPass {
                 // light.
                 int nh = WorldMap.getHighestBlock(pos.getXZ().add(x, z)) - pos.y;
                 if (nh < 16) {
-                    if (nh < 0) nh = 0;
+                    if (nh < 0) nh = -1;
                     Block b = new Block(1);
                     b.setLights(15, 0);
-                    // y > nh leaves the cell at nh untouched; when nh was clamped to 0 the bottom
-                    // row is not lit.
+                    // y > nh leaves the cell at nh untouched; a chunk wholly above the column's top
+                    // is lit down to its bottom row.
                     for (int y = 15; y > nh; --y) {
                         c.setBlock(x, y, z, b);
                     }

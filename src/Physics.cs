@@ -75,13 +75,14 @@ public class Physics
         }
 
 
-        // When two axes are inside, only the third keeps its offset. The order below decides the
-        // result for a point that overlaps on all three axes without matching the voxel exactly.
+        // When two axes are inside, only the third keeps its offset; a point that overlaps on all
+        // three axes lies on the voxel's surface and gets zero.
         if (bx)
         {
             if (by)
             {
                 shortest.x = 0; shortest.y = 0;
+                if (bz) shortest.z = 0;
                 return shortest;
             }
         }

@@ -54,8 +54,8 @@ public class TinyNoiseGen
         y = z;
         z = w;
         w ^= w >> 19 ^ t ^ (t >> 8);
-        // Dividing by 2^32 scales w into the unit range.
-        return (float)(w / 4294967296.0);
+        // The top 24 bits of w over 2^24 give the unit range [0, 1), which a float holds exactly.
+        return (w >> 8) / 16777216f;
     }
     public static float get(float min, float max)
     {
@@ -64,7 +64,7 @@ public class TinyNoiseGen
         y = z;
         z = w;
         w ^= w >> 19 ^ t ^ (t >> 8);
-        return (float)(w / 4294967296.0)*(max-min)+min;
+        return (w >> 8) / 16777216f*(max-min)+min;
     }
     /// <summary>
     /// Example: get(16) yields 0 to 15.

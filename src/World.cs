@@ -203,9 +203,11 @@ public static class World
                 if (preBlock.getSunLight() == 15)
                 {
                     newBlock.setSunLight(15);
-                    int sl = 0;
+                    // The changed cell is lit through newBlock, so the walk starts one below it and
+                    // stops at the first opaque cell or at the end of the loaded chunks.
+                    int sl = 1;
                     preBlock = c.getBlockSafe(local + new Vector3i(0, -1, 0) * sl);
-                    while (preBlock.getDefinition().transparent != 0)
+                    while (!preBlock.isNull() && preBlock.getDefinition().transparent != 0)
                     {
                         preBlock.setSunLight(15);
                         c.setBlockSafe(local + new Vector3i(0, -1, 0) * sl, preBlock);
@@ -215,9 +217,9 @@ public static class World
 
                         preBlock = c.getBlockSafe(local + new Vector3i(0, -1, 0) * sl);
                     }
-                    // sl cells were lit, so the lowest lit cell is pos.y - sl + 1 and becomes the
-                    // column top. Example: pos.y 64 with 3 cells lit gives 62.
-                    WorldMap.setHighestBlock(pos.getXZ(), pos.y - sl + 1);
+                    // The walk stopped sl cells below, at the cell that becomes the column top.
+                    // Example: pos.y 64 with cells 63 and 62 lit gives 61.
+                    WorldMap.setHighestBlock(pos.getXZ(), pos.y - sl);
                 }
             }
 

@@ -87,7 +87,7 @@ public static class WorldMap
     }
     public static GameObject makeGameObject(Vector3i v)
     {
-        GameObject o = Object.Instantiate(gameObjectTemplate, new Vector3(v.x + 0.5f, v.y + 0.5f, v.z + 0.5f), new Quaternion(0, 0, 0, 0));
+        GameObject o = Object.Instantiate(gameObjectTemplate, new Vector3(v.x + 0.5f, v.y + 0.5f, v.z + 0.5f), Quaternion.identity);
         o.name = "go" + v;
         return o;
     }

@@ -24,6 +24,6 @@ public class UISlotCollection : MonoBehaviour
 
 	private void Start() {
 		this.collection = default(SlotCollection);
-		collections.Add(this.slotName,collection);
+		collections[this.slotName] = collection;
 	}
 }

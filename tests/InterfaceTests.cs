@@ -127,6 +127,8 @@ public class InterfaceTests
         Game.type("drag Item1 Slot1");
         Assert.Equal("Slot1", item.parent.name);
         Assert.True(UISlotCollection.collections.ContainsKey("player"));
+        new GameObject("inventory again").AddComponent<UISlotCollection>().slotName = "player";
+        Game.type("run 1");
     }
 
     [Fact]

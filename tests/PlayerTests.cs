@@ -16,6 +16,9 @@ public class PlayerTests
         Game.stand(0.5f, 3, -0.5f, 90);
         Assert.True(World.player.grounded);
         Assert.Equal(1, World.player.pos.y, 1);
+        Entity_changesd spare = new Entity_changesd { MainTransform = new GameObject("spare").transform, pos = World.player.pos };
+        spare.update(1f / 60f, Quaternion.identity, Vector3.zero);
+        Assert.True(spare.grounded);
 
         Game.type("Vertical=1", "run 30", "Vertical=0");
         Assert.InRange(World.player.pos.x, 2, 3.5f);
@@ -97,6 +100,12 @@ public class PlayerTests
         World.setBlock(hole, new Block(Blocks.BLOCK_AIR));
         Assert.Equal(15, World.getBlock(hole).getSunLight());
         World.setBlock(hole, new Block(Blocks.BLOCK_GRASS));
+        Vector3i roof = new Vector3i(7, 2, -1), under = new Vector3i(7, 1, -1);
+        World.setBlock(roof, new Block(Blocks.BLOCK_DIRT));
+        Assert.Equal(14, World.getBlock(under).getSunLight());
+        World.setBlock(roof, new Block(Blocks.BLOCK_AIR));
+        Assert.Equal(15, World.getBlock(under).getSunLight());
+        Assert.Equal(0, WorldMap.getHighestBlock(new Vector2i(7, -1)));
 
         for (int x = 9; x <= 11; x++) World.setBlock(new Vector3i(x, -6, -1), new Block(Blocks.BLOCK_AIR));
         Assert.Equal(0, World.getBlock(new Vector3i(10, -6, -1)).getLight());
@@ -126,5 +135,6 @@ public class PlayerTests
         Assert.Equal(new Vector3(0, -0.1f, 0), Physics.pointToVoxel(new Vector3(0.5f, 2.1f, 0.5f), new Vector3i(0, 1, 0)));
         Assert.Equal(new Vector3(0.3f, 0, 0), Physics.pointToVoxel(new Vector3(-0.3f, 1.5f, 0.5f), new Vector3i(0, 1, 0)));
         Assert.Equal(new Vector3(-0.5f, -1.5f, -0.5f), Physics.pointToVoxel(new Vector3(1.5f, 2.5f, 1.5f), new Vector3i(0, 0, 0)));
+        Assert.Equal(Vector3.zero, Physics.pointToVoxel(new Vector3(1, 1.5f, 0.5f), new Vector3i(0, 1, 0)));
     }
 }

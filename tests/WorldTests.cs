@@ -106,4 +106,12 @@ public class WorldTests
         Assert.Equal(13, World.getBlock(new Vector3i(3, 3, -9)).getLight());
         Assert.Equal(12, World.getBlock(new Vector3i(3, 4, -9)).getLight());
     }
+
+    [Fact]
+    public void NoiseDrawsStayBelowTheirMaximumAtTheTopOfTheStateRange()
+    {
+        TinyNoiseGen.x = 0;
+        TinyNoiseGen.w = 0xFFFFE000;
+        Assert.Equal(7, TinyNoiseGen.get(8));
+    }
 }
