@@ -20,7 +20,7 @@ public class EntityGoblin : Entity
     /// </summary>
     void think()
     {
-        bool goingg = false;
+        bool going = false;
         var ediff = World.player.pos - pos;
         if (ediff.magnitude < 1)
         {
@@ -43,11 +43,11 @@ public class EntityGoblin : Entity
             var cast = WorldRay.cast(pos + new Vector3(0, (height + radius), 0), (World.player.pos - pos), ediff.magnitude);
             if (!cast.hit)
             {
-                goingg = true;
+                going = true;
             }
         }
 
-        if (goingg)
+        if (going)
         {
             attacking = true;
             var tdiff = World.player.pos - pos;

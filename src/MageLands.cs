@@ -10,7 +10,7 @@ public class MageLands {
 	public static int lastTexID = -1;
 	public static Dictionary<string,int> textureBank = new Dictionary<string,int>();
 	public static List<MagelandsMod> mods = new List<MagelandsMod>(32);
-	public static OpenSimplexNoise simplexNoise = new OpenSimplexNoise((long)33);
+	public static OpenSimplexNoise simplexNoise = new OpenSimplexNoise(33);
 
 	public static int[] Directions = new int[6] {0,1,2,3,4,5};							//This reduces iterations for basic logic statements done over numerous sides
 	/// <summary>
@@ -60,7 +60,7 @@ public class MageLands {
 			mods[i].stop();
 		}
 	}
-	public static void deiunitializeMods() {
+	public static void deinitializeMods() {
 		for (int i=0;i<mods.Count;i++) {
 			mods[i].deinitialize();
 		}
