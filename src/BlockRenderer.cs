@@ -434,7 +434,7 @@ public class BlockRenderer
             Vector3 awith_time = uvc;
             // Stores a value derived from the frame count and frame rate for the shader. Note that
             // it adds frameCount to 0.5 / framesPerSecond.
-            awith_time.z = (float)def.frameCount + 0.5f / def.framesPerSecond;
+            awith_time.z = def.frameCount + 0.5f / def.framesPerSecond;
 
             this.buf.mainUV.Add(awith_time);
 

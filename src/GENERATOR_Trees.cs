@@ -29,9 +29,7 @@ public class GENERATOR_Trees : GenerationPass
                     // Full sunlight is lowered by the leaves' transparency.
                     if (bl.getSunLight() == 15)
                     {
-                        ushort sl =(ushort)(bl.getSunLight() - bd.transparent);
-                        
-                        toSet.setLights(sl, bl.getLight());
+                        toSet.setLights(bl.getSunLight() - bd.transparent, bl.getLight());
                     }
                     toSet.setVariation(variation);
                     c.setBlockSafe(pd, toSet);

@@ -31,9 +31,9 @@ public class MainWorldScript : MonoBehaviour {
     /// Allocates 1024 arrays of 1024 bytes, about 1 MB, and drops them.
     /// </summary>
     void fillStack() {
-        byte[][] ttt = new byte[1024][];
+        byte[][] arrays = new byte[1024][];
         for (int i = 0; i < 1024; ++i) {
-            ttt[i] = new byte[1024];
+            arrays[i] = new byte[1024];
         }
     }
     void OnEnable() {
@@ -79,7 +79,7 @@ public class MainWorldScript : MonoBehaviour {
             if (animFramesElapsed >= 1944000) {
                 animFramesElapsed = 0;
             }
-            terrainMaterial.SetFloat("_Frame", (float)animFramesElapsed);
+            terrainMaterial.SetFloat("_Frame", animFramesElapsed);
         }
 
         UIPanelSubscribe.processTransition(Time.deltaTime);

@@ -228,9 +228,9 @@ public static class WorldMap
         if (chunkPool.Count > 0)
         {
             // Pooled chunks are reset by prepareChunk to the new position before reuse.
-            Chunk x = chunkPool.Pop();
-            x.prepareChunk(v);
-            return x;
+            Chunk c = chunkPool.Pop();
+            c.prepareChunk(v);
+            return c;
         }
         else
         {
