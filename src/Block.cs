@@ -28,16 +28,16 @@ public struct Block {
 	}
 
 	public bool isEmpty () {
-		// Both null (0) and air (1) count as empty.
-		return id == 0 || id == 1;
+		// Both null and air count as empty.
+		return id == Blocks.BLOCK_NULL || id == Blocks.BLOCK_AIR;
 	}
 
 	public bool isNull () {
-		return id == 0;
+		return id == Blocks.BLOCK_NULL;
 	}
 
 	public bool isAir () {
-		return id == 1;
+		return id == Blocks.BLOCK_AIR;
 	}
 
 	public int getDirection () {

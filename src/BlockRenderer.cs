@@ -380,7 +380,7 @@ public class BlockRenderer
     }
 
     /// <summary>
-    /// Renders a block alone with every face visible. The neighbours are fully lit id 1 blocks and
+    /// Renders a block alone with every face visible. The neighbours are fully lit air blocks and
     /// exist only to supply face light.
     /// </summary>
     private void RenderSingleBlockTris(Block b)
@@ -390,7 +390,7 @@ public class BlockRenderer
         Block[] neighbours = new Block[6];
         for (int i = 0; i < 6; i++)
         {
-            neighbours[i] = new Block((ushort)1, 15, 15);
+            neighbours[i] = new Block(Blocks.BLOCK_AIR, 15, 15);
         }
 
         int cubeIndex = 0;

@@ -100,12 +100,11 @@ public class Chunk {
             loaded = true;
         } else {
             loaded = false;
-            // A reused pooled chunk with no save is wiped to id 0 so stale blocks from its
+            // A reused pooled chunk with no save is wiped to null blocks so stale blocks from its
             // previous position are not kept.
             if (pooled) {
-                Block b = new Block(0);
-                // 0x1000 is 16*16*16, the full block array.
-                for (int i = 0; i < 0x1000; ++i) {
+                Block b = new Block(Blocks.BLOCK_NULL);
+                for (int i = 0; i < MageLands.CHUNK_SIZE3; ++i) {
                     blocks[i] = b;
                 }
                 generated = false;

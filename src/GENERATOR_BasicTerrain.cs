@@ -51,7 +51,7 @@ public class GENERATOR_BasicTerrain : GenerationPass {
                 // Chunk wholly above the column's top: empty cells become air with full sun light
                 // (15).
                 if (pos.y > nh) {
-                    Block b = new Block(1, 15, 0);
+                    Block b = new Block(Blocks.BLOCK_AIR, 15, 0);
                     for (int y = 15; y >= 0; --y) {
                         Block curblock = c.getBlock(x, y, z);
                         if (curblock.isEmpty()) {
@@ -65,7 +65,7 @@ public class GENERATOR_BasicTerrain : GenerationPass {
                         // Only null cells are filled, so blocks already set, such as loaded or
                         // previously generated ones, are kept.
                         if (!curblock.isNull()) continue;
-                        ushort id = 0;
+                        ushort id = Blocks.BLOCK_NULL;
                         double dblock = 0;
                         Block b = new Block(0, 0, 0);
                         if (y + pos.y <= columnHeight.height) {
@@ -94,9 +94,9 @@ public class GENERATOR_BasicTerrain : GenerationPass {
                                 b.setVariation(TinyNoiseGen.get(8));
                             }
                         }
-                        // Cells above the height, and with no other id, become id 1.
-                        if (id == 0) {
-                            id = 1;
+                        // Cells above the height, and with no other id, become air.
+                        if (id == Blocks.BLOCK_NULL) {
+                            id = Blocks.BLOCK_AIR;
                         }
                         b.id = id;
                         b.getDefinition().prepareBlock(ref b);

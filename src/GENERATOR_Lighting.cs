@@ -26,7 +26,7 @@ public class GENERATOR_Lighting : GenerationPass {
                 int nh = WorldMap.getHighestBlock(pos.getXZ().add(x, z)) - pos.y;
                 if (nh < 16) {
                     if (nh < 0) nh = -1;
-                    Block b = new Block(1);
+                    Block b = new Block(Blocks.BLOCK_AIR);
                     b.setLights(15, 0);
                     // y > nh leaves the cell at nh untouched; a chunk wholly above the column's top
                     // is lit down to its bottom row.

@@ -133,8 +133,8 @@ public class MouseLook : MonoBehaviour
                 if (Input.GetAxis("Fire1") > 0 && !mouseFired)
                 {
                     mouseFired = true;
-                    // Breaking writes block id 1 in place of the hit block.
-                    World.setBlock(rc.position, new Block((ushort)1));
+                    // Breaking writes air in place of the hit block.
+                    World.setBlock(rc.position, new Block(Blocks.BLOCK_AIR));
                 }
 
                 //Place

@@ -36,5 +36,5 @@ public class Blocks {
 	/// <summary>
 	/// 65536 entries cover every ushort id.
 	/// </summary>
-	public static BlockDefinition[] definitions = new BlockDefinition[65536];
+	public static BlockDefinition[] definitions = new BlockDefinition[MageLands.ITEM_ID_COUNT];
 }
