@@ -45,7 +45,7 @@ public struct Block {
 	}
 
 	public int getVariation () {
-		return ((data & 248) / 8);
+		return ((data & 0xF8) / 8);
 	}
 
 	public int getExtBlockIndex () {
@@ -53,18 +53,18 @@ public struct Block {
 	}
 
 	public int setExtBlockIndex (byte index) {
-		return data & 65280 | index;
+		return data & 0xFF00 | index;
 	}
 
 	public void setVariation (int variation) {
-		// 65287 (0xFF07) keeps the direction bits and the high byte.
-		data &= 65287;
+		// Keeps the direction bits and the high byte.
+		data &= 0xFF07;
 		data |= (ushort)((variation % 32) * 8);
 	}
 
 	public int getHP () {
 		// HP shares bits 8-15 with the sun and lamp light fields.
-		return ((data & 65280) / 256);
+		return ((data & 0xFF00) / 256);
 	}
 
 	public void setHP (int HP) {
@@ -77,7 +77,7 @@ public struct Block {
 	}
 
 	public void setMP (int MP) {
-		data &= 65280;
+		data &= 0xFF00;
 		data |= (ushort)(MP % 256);
 
 	}
@@ -88,12 +88,12 @@ public struct Block {
 	}
 
 	public void setSunLight(int sunLight) {
-		// 61695 (0xF0FF) clears only the sunlight bits.
-		data &= 61695;
+		// Clears only the sunlight bits.
+		data &= 0xF0FF;
 		data |= (ushort)((sunLight % 16 ) * 256);
 	}
 	public void setLight(int light) {
-		data &= 4095;
+		data &= 0x0FFF;
 		data |= (ushort) ((light % 16) * 4096);
 	}
 	/// <summary>
@@ -103,19 +103,19 @@ public struct Block {
 	static public float[] lightLevels = new float[] {0.0351f, 0.0439f, 0.0549f, 0.0687f, 0.0858f, 0.1073f, 0.1342f, 0.1677f, 
 		0.2097f, 0.2621f, 0.3276f, 0.4096f, 0.512f, 0.64f, 0.8f, 1.0f};
 	public float getSunLightFloat () {
-		return lightLevels[((data & 3840) / 256)];
+		return lightLevels[((data & 0x0F00) / 256)];
 	}
 	public float getLightFloat() {
-		return lightLevels[((data & 61440) / 4096)];
+		return lightLevels[((data & 0xF000) / 4096)];
 	}
 	public int getSunLight () {
-		return ((data & 3840) / 256);
+		return ((data & 0x0F00) / 256);
 	}
 	public int getLight() {
-		return ((data & 61440) / 4096);
+		return ((data & 0xF000) / 4096);
 	}
 	public void setDirection (Direction direction) {
-		data = (ushort)(data & 65528 | (int)direction & 7);
+		data = (ushort)(data & 0xFFF8 | (int)direction & 7);
 	}
 
 	public BlockDefinition getDefinition () {
