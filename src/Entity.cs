@@ -133,31 +133,31 @@ public class Entity
             Vector3i oneBlockLow = new Vector3i(ppos);
             Vector3i oneBlockHigh = new Vector3i(ppos3);
             Vector3[] checkPositions = new Vector3[5] { ppos, ppos, ppos3, ppos3, ppos3 };
-            int num = 4;// number of iterations over this structure
+            int layerCount = 4;// number of iterations over this structure
 
             // for the highest 3 block configuration we need another iteration 
             // otherwise the player will smash his head against istnigly.
             if (oneBlockHigh.y > oneBlockLow.y + 1)
             {
                 checkPositions[2] = ppos2;
-                num = 5;
+                layerCount = 5;
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < layerCount; i++)
             {
-                    for (int y = 0; y < 3; y++)
-                        for (int zs = 0; zs < 3; zs++)
+                    for (int z = 0; z < 3; z++)
+                        for (int x = 0; x < 3; x++)
                         {
-                            if (zs == 1 && y == 1 && i > 0 && i < num - 1) continue; // skip this square because its covered by the rest
-                            Block b = World.getBlock(oneBlockLow - 1 + new Vector3i(zs, i, y));
+                            if (x == 1 && z == 1 && i > 0 && i < layerCount - 1) continue; // skip this square because its covered by the rest
+                            Block b = World.getBlock(oneBlockLow - 1 + new Vector3i(x, i, z));
                             if (b.getDefinition().solid)
                             {
-                                mapped[zs, i, y] = true;
-                                voxPos[zs, i, y] = Physics.pointToVoxel(checkPositions[i], oneBlockLow - 1 + new Vector3i(zs, i, y));
+                                mapped[x, i, z] = true;
+                                voxPos[x, i, z] = Physics.pointToVoxel(checkPositions[i], oneBlockLow - 1 + new Vector3i(x, i, z));
 
                                 // set radius (quadratic distance):
-                                if (voxPos[zs, i, y].sqrMagnitude < radius * radius)
+                                if (voxPos[x, i, z].sqrMagnitude < radius * radius)
                                 {
-                                    Vector3 vp = voxPos[zs, i, y];
+                                    Vector3 vp = voxPos[x, i, z];
                                     float mag2 = vp.magnitude;
                                     if (mag2 == 0) mag2 = 0.0001f;
 
@@ -176,7 +176,7 @@ public class Entity
                                     {
                                         // Only the top layer's centre block (above the head) stops
                                         // upward motion.
-                                        if (zs == 1 && y == 1 && i == num - 1 && velocity.y > 0)
+                                        if (x == 1 && z == 1 && i == layerCount - 1 && velocity.y > 0)
                                         {
                                         	// stop from bumping head
                                             vel.y = 0;

@@ -124,38 +124,37 @@ public class Entity_changesd
         Vector3i oneBlockHigh = new Vector3i(ppos3);
         Vector3[] checkPositions = new Vector3[5] { ppos, ppos, ppos3, ppos3, ppos3 };
         // Block layers checked: the feet row, one more row, and the head rows.
-        int num = 4;// number of iterations over this structure
+        int layerCount = 4;// number of iterations over this structure
 
         // for the highest 3 block configuration we need another iteration 
         // otherwise the player will smash his head against istnigly.
         if(oneBlockHigh.y > oneBlockLow.y + 1)
         {
             checkPositions[2] = ppos2;
-            num = 5;
+            layerCount = 5;
         }
 
 
 
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < layerCount; i++)
         {
-                for (int y = 0; y < 3; y++)
-                    for (int zs = 0; zs < 3; zs++)
+                for (int z = 0; z < 3; z++)
+                    for (int x = 0; x < 3; x++)
                     {
                         // The centre column of a middle layer is skipped because the feet and head
                         // spheres already cover it.
-                        if (zs == 1 && y == 1 && i > 0 && i < num - 1)
+                        if (x == 1 && z == 1 && i > 0 && i < layerCount - 1)
                             continue; // skip this square because its covered by the rest
 
 
 
-                        // The offset is (x, layer, z); the name zs is really the x index.
-                        Block b = World.getBlock(oneBlockLow - 1 + new Vector3i(zs, i, y));
+                        Block b = World.getBlock(oneBlockLow - 1 + new Vector3i(x, i, z));
                         if (b.getDefinition().solid)
                         {
-                            Vector3 VPos = Physics.pointToVoxel(checkPositions[i], oneBlockLow - 1 + new Vector3i(zs, i, y));
-                            mapped[zs, i, y] = true;
-                            voxPos[zs, i, y] = VPos;
+                            Vector3 VPos = Physics.pointToVoxel(checkPositions[i], oneBlockLow - 1 + new Vector3i(x, i, z));
+                            mapped[x, i, z] = true;
+                            voxPos[x, i, z] = VPos;
 
 
                             //setting radius:
@@ -180,7 +179,7 @@ public class Entity_changesd
 
 
 
-                            if (zs == 1 && y == 1 && i == 0)
+                            if (x == 1 && z == 1 && i == 0)
                             {
                                 // The 0.05 slack keeps the entity grounded while it rests right at
                                 // the surface.
