@@ -36,7 +36,7 @@ public class BlockRenderer
     public MeshBuffer buf = new MeshBuffer();
 
     /// <summary>
-    /// Each row holds a neighbour offset (x, z, y in chunk order) and its bit. The row order must
+    /// Each row holds a neighbour offset (x, y, z) and its bit. The row order must
     /// match the rows of baseFaceTable.
     /// </summary>
     public int[,] probes = new int[6, 4]
@@ -316,18 +316,16 @@ public class BlockRenderer
         Block tmp;
         Block[] neighbours = new Block[6];
 
-        for (int y = 0; y < 16; y++)
+        for (int z = 0; z < 16; z++)
         {
             for (int x = 0; x < 16; x++)
             {
-                // The loop variable y runs across the chunk horizontally and z runs vertically;
-                // blockcoords is built as (x, z, y) to match.
-                Vector2i xz = chunk.pos.getXZ().add(x, y);
+                Vector2i xz = chunk.pos.getXZ().add(x, z);
                 BiomeData bd = WorldMap.getBiomeData(xz);
 
-                for (int z = 0; z < 16; z++)
+                for (int y = 0; y < 16; y++)
                 {
-                    Vector3i blockcoords = new Vector3i(x, z, y);
+                    Vector3i blockcoords = new Vector3i(x, y, z);
 
                     tmp = chunk.getBlock(blockcoords);
 
@@ -349,7 +347,7 @@ public class BlockRenderer
                     //Get neighbours
                     for(int i = 0; i < 6; i++)
                     {
-                        neighbours[i] = chunk.getBlockSafe(x + this.probes[i,0], z + this.probes[i,1], y + this.probes[i,2]);
+                        neighbours[i] = chunk.getBlockSafe(x + this.probes[i,0], y + this.probes[i,1], z + this.probes[i,2]);
 
                         tmpblockdef = neighbours[i].getDefinition();
 
@@ -368,11 +366,11 @@ public class BlockRenderer
 
                     if (blockdef.renderBothSides)
                     {
-                        renderDoubleSide(cubeIndex, tmp, neighbours, x, z, y, tint);
+                        renderDoubleSide(cubeIndex, tmp, neighbours, x, y, z, tint);
                     }
                     else
                     {
-                        renderSingleSide(cubeIndex, tmp, neighbours, x, z, y, tint);
+                        renderSingleSide(cubeIndex, tmp, neighbours, x, y, z, tint);
                     }
                 }
             }
